@@ -225,7 +225,7 @@ namespace DigitalContent
             byte[] plainText = msDecrypt.ToArray();
             msDecrypt.Close();
 
-            return Encoding.ASCII.GetString(plainText);
+            return Encoding.UTF8.GetString(plainText);
         }
     }
 }
